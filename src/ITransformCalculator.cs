@@ -1,0 +1,17 @@
+using VLabBaseInteraction;
+using UnityEngine;
+
+namespace VLabInteractModifier {
+    /// <summary>
+    /// A per-frame transform constraint, with hooks for the start and end of an interaction.
+    /// </summary>
+    public interface ITransformCalculator {
+        TsfmData Calculator(TsfmData input);
+
+        void ParameterInitialization();
+
+        void ParameterReset();
+
+        void SetActive(bool b);
+    }
+}
