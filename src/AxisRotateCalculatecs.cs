@@ -51,11 +51,23 @@ namespace VLabInteractModifier {
         private static Quaternion AngleLimit(Quaternion localQ, Quaternion preQ, Vector3 rotateAxis,
             float min,
             float max) {
+            Vector3 preAxis;
+            float perAngle;
+            preQ.ToAngleAxis(out perAngle, out preAxis);
+            // The previous angle is measured about +rotateAxis, as the current angle is below.
+            if (InteractHelp.Vector3Equals(preAxis, -rotateAxis)) {
+                perAngle = -perAngle + 360;
+            }
+
             // Negative limits are shifted by 360 so they compare against the 0..360 angles from
-            // ToAngleAxis, e.g. -30..30 becomes 330..390.
+            // ToAngleAxis, e.g. -30..30 becomes 330..390; a previous angle below both limits
+            // moves with them, e.g. 10 becomes 370.
             if (min < 0 || max < 0) {
                 min += 360;
                 max += 360;
+                if (perAngle < min && perAngle < max) {
+                    perAngle += 360;
+                }
             }
 
             if (min > max) {
@@ -63,11 +75,6 @@ namespace VLabInteractModifier {
                 max = min;
                 min = t;
             }
-
-            Vector3 preAxis;
-            float perAngle;
-            preQ.ToAngleAxis(out perAngle, out preAxis);
-
 
             Vector3 axis;
             float angle;

@@ -11,8 +11,12 @@ namespace VLabInteractModifier {
             Vector3 axis;
             float angle;
             // The angle of the previous local rotation, used as the reference angle for wrap and
-            // clamp.
+            // clamp; it is measured about +rotateAxis in -180..180, as the current angle is below.
             deltaRot.ToAngleAxis(out angle, out axis);
+            if (InteractHelp.Vector3Equals(axis, -rotateAxis)) {
+                angle = -angle + 360;
+            }
+            angle = InteractHelp.ConvertTo180Range(angle);
 
             Vector2 range = new Vector2(min, max);
 

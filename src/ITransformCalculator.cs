@@ -8,10 +8,14 @@ namespace VLabInteractModifier {
     public interface ITransformCalculator {
         TsfmData Calculator(TsfmData input);
 
+        TrajectorySystem.TrajectorySystem GetTrajectorySystem();
+
         void ParameterInitialization();
 
         void ParameterReset();
 
         void SetActive(bool b);
+
+        void SetTransformAdjust(ITransformAdjust manipulatedObjAdjust, ITransformAdjust triggerObjAdjust);
     }
 }

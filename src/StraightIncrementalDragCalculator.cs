@@ -85,11 +85,12 @@ namespace VLabInteractModifier
         #region 参数操控
 
         /// <summary>
-        /// This method never clears _lastPos, so increments continue from the last hand reading of
-        /// a previous drag.
+        /// Clears _lastPos, so the first frame of a new drag has zero increment and grabbing never
+        /// moves the block.
         /// </summary>
         public override void ParameterInitialization()
         {
+            _lastPos = null;
             var control = triggerObj ?? manipulatedObj;
             if (control == null) return;
 
