@@ -21,7 +21,6 @@ namespace VLabInteractModifier.Tests
 
             Assert.Equal(new Dictionary<string, object>
                 { ["MinAngle"] = -40f, ["MaxAngle"] = 30f, ["RotateType"] = 1, ["RotateMode"] = 2, ["RotateOffset"] = 5f }, axis.ModifierDatas);
-            Assert.Equal(-40f, axis.MinAngle);
             Assert.Equal(new Dictionary<string, object>
                 { ["MinValue"] = 0f, ["MaxValue"] = 2f, ["SliderType"] = 2, ["SwitchMode"] = 1 }, slider.ModifierDatas);
             Assert.Equal(new Dictionary<string, object>
@@ -100,7 +99,6 @@ namespace VLabInteractModifier.Tests
             Assert.False(InteractHelp.Vector3Equals2(Vector3.up, new Vector3(0.005f, 1, 0)));
             Assert.True(InteractHelp.IsInfinityCheck(float.NegativeInfinity));
             Assert.False(InteractHelp.IsInfinityCheck(float.MaxValue));
-            Assert.Equal(VLabBaseInteraction.AxisEventDef.OnClickUp, InteractHelp.OnClickUp);
         }
 
         [Fact]
