@@ -84,10 +84,10 @@ namespace UnityEngine
         }
 
         /// <summary>Follows a path of child names separated by '/'; null when one is missing.</summary>
-        public Transform Find(string n)
+        public Transform Find(string path)
         {
             Transform current = this;
-            foreach (string childName in n.Split('/'))
+            foreach (string childName in path.Split('/'))
             {
                 current = current._children.Find(child => child.gameObject.name == childName);
                 if (current == null) return null;
