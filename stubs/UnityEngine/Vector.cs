@@ -63,7 +63,7 @@ namespace UnityEngine
         }
 
         /// <summary>Unsigned angle in degrees, 0..180; 0 when either vector is zero.</summary>
-        public static float Angle(Vector3 from, Vector3 to)
+        internal static float Angle(Vector3 from, Vector3 to)
         {
             float lengths = (float)Math.Sqrt(SqrMagnitude(from) * SqrMagnitude(to));
             if (lengths < 1e-15f) return 0;
