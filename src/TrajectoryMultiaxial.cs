@@ -112,7 +112,7 @@ namespace VLabInteractModifier
 
         public TrackInfo TrackInfo => MultiaxialTrack;
 
-        public UnityEvent OnSlide { get; }
+        public UnityEvent OnSlide { get; } = new UnityEvent();
 
         public BorderState BorderSate => _borderSate;
 
@@ -365,7 +365,7 @@ namespace VLabInteractModifier
         {
             mat = default;
 
-            return true;
+            return false;
         }
 
         #endregion

@@ -98,6 +98,8 @@ namespace VLabInteractModifier.Tests
         {
             var track = new MultiaxialTrack(new[] { Vector3.right, Vector3.up }, new[] { new Vector2(-1, 1), new Vector2(0, 2) });
             var system = System(track, Make("frame", Vector3.zero, Quaternion.identity));
+            int slides = 0;
+            system.SlideTrack.OnSlide.AddListener(() => slides++);
 
             system.Slide(new Vector3(0.1f, 0.5f, 0));
             system.GetString(TrajectoryInfoType.TrackIndex, out string index);
@@ -118,6 +120,7 @@ namespace VLabInteractModifier.Tests
             system.GetVector3(TrajectoryInfoType.Position, out position);
             Assert.Equal("0", index);
             Near(new Vector3(-0.5f, 0, 0), position);
+            Assert.Equal(4, slides);
         }
 
         [Fact]

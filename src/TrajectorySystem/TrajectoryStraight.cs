@@ -16,8 +16,8 @@ namespace VLabInteractModifier.TrajectorySystem
             Local2World = local2World;
             World2Local = world2Local;
             StraightTrackInfo = info;
-            // Snaps the start distance into Range; OnSlide has no setter here, so it is null and
-            // this call raises nothing.
+            // Snaps the start distance into Range; OnSlide has no listener yet, so this call
+            // notifies nobody.
             CheckBorder(_slidingBlockPosition);
         }
         public void SlideTo(Vector3 target)
@@ -31,9 +31,9 @@ namespace VLabInteractModifier.TrajectorySystem
         }
         public TrackInfo TrackInfo => StraightTrackInfo;
         /// <summary>
-        /// Getter-only with no initializer, so it is always null and OnSlide?.Invoke never fires.
+        /// Created with the trajectory, so listeners can be added and each slide invokes it.
         /// </summary>
-        public UnityEvent OnSlide { get; }
+        public UnityEvent OnSlide { get; } = new UnityEvent();
         public BorderState BorderSate => _borderSate;
         public float LastIncrement => _lastIncrement;
 
@@ -172,14 +172,14 @@ namespace VLabInteractModifier.TrajectorySystem
             return true;
         }
         /// <summary>
-        /// Returns true with a default matrix for every type.
+        /// Holds no matrix: returns false with a default matrix for every type.
         /// </summary>
         public bool GetMatrix4x4(TrajectoryInfoType type, out Matrix4x4 mat)
         {
             mat = default;
             switch (type)
             {
-                default: return true;
+                default: return false;
             }
         }
         #endregion
