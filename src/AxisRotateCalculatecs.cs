@@ -25,22 +25,21 @@ namespace VLabInteractModifier {
 
         public static TsfmData CalculateRotateOffset(TsfmData input, Vector3 rotateAxis, float min, float max,
             Transform parent) {
-            Quaternion orgRotate = input.DeltaRotation;
             // The rotation the object had before this frame's delta, in world space.
-            Quaternion inv = Quaternion.Inverse(input.DeltaRotation * Quaternion.Inverse(input.CurrentWorldRotation)); //mainD的转动增量，世界空间绕自身轴旋转的坐标系,deltaRotation是相对mainD的世界空间旋转的
+            Quaternion preWorldRotation = Quaternion.Inverse(input.DeltaRotation * Quaternion.Inverse(input.CurrentWorldRotation)); //mainD的转动增量，世界空间绕自身轴旋转的坐标系,deltaRotation是相对mainD的世界空间旋转的
 
             // Keeps only the twist of the delta about rotateAxis, so rotation about other axes is
             // dropped.
-            Quaternion projRotV = FindHelp.GetRotationComponentAboutAxis(orgRotate, rotateAxis);
+            Quaternion projRotV = FindHelp.GetRotationComponentAboutAxis(input.DeltaRotation, rotateAxis);
 
-            Quaternion deltaRot = inv * projRotV;
+            Quaternion deltaRot = preWorldRotation * projRotV;
 
             // Both the candidate and the previous rotation go into the parent's local space, where
             // the limits apply.
-            Quaternion culcRotation = Quaternion.Inverse(parent.rotation) * deltaRot;
-            Quaternion curRotation = Quaternion.Inverse(parent.rotation) * inv;
+            Quaternion candidateRotation = Quaternion.Inverse(parent.rotation) * deltaRot;
+            Quaternion preRotation = Quaternion.Inverse(parent.rotation) * preWorldRotation;
 
-            deltaRot = AngleLimit(culcRotation, curRotation, rotateAxis, min, max);
+            deltaRot = AngleLimit(candidateRotation, preRotation, rotateAxis, min, max);
             deltaRot = parent.rotation * deltaRot;
 
             TsfmData tsfmData = new TsfmData(input);
@@ -52,11 +51,11 @@ namespace VLabInteractModifier {
             float min,
             float max) {
             Vector3 preAxis;
-            float perAngle;
-            preQ.ToAngleAxis(out perAngle, out preAxis);
+            float preAngle;
+            preQ.ToAngleAxis(out preAngle, out preAxis);
             // The previous angle is measured about +rotateAxis, as the current angle is below.
             if (InteractHelp.Vector3Equals(preAxis, -rotateAxis)) {
-                perAngle = -perAngle + 360;
+                preAngle = -preAngle + 360;
             }
 
             // Negative limits are shifted by 360 so they compare against the 0..360 angles from
@@ -65,8 +64,8 @@ namespace VLabInteractModifier {
             if (min < 0 || max < 0) {
                 min += 360;
                 max += 360;
-                if (perAngle < min && perAngle < max) {
-                    perAngle += 360;
+                if (preAngle < min && preAngle < max) {
+                    preAngle += 360;
                 }
             }
 
@@ -88,7 +87,7 @@ namespace VLabInteractModifier {
             }
 
             if (!InteractHelp.IsInfinityCheck(min) && !InteractHelp.IsInfinityCheck(max)) {
-                angle = InteractHelp.AngleCheck(angle, perAngle, min, max);
+                angle = InteractHelp.AngleCheck(angle, preAngle, min, max);
             }
             
             // Fraction of the way from min to max. It is 0..1 when clamped, and division by zero

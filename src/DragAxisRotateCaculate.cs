@@ -6,13 +6,13 @@ namespace VLabInteractModifier {
         public static TsfmData CalculateRotateOffset(TsfmData input, Vector3 rotateAxis, float min, float max,
             Transform self) {
             // The world rotation before this frame's delta.
-            Quaternion inv = Quaternion.Inverse(input.DeltaRotation * Quaternion.Inverse(input.CurrentWorldRotation));
-            Quaternion deltaRot = Quaternion.Inverse(self.parent.rotation) * inv;
+            Quaternion preWorldRotation = Quaternion.Inverse(input.DeltaRotation * Quaternion.Inverse(input.CurrentWorldRotation));
+            Quaternion preRotation = Quaternion.Inverse(self.parent.rotation) * preWorldRotation;
             Vector3 axis;
             float angle;
             // The angle of the previous local rotation, used as the reference angle for wrap and
             // clamp; it is measured about +rotateAxis in -180..180, as the current angle is below.
-            deltaRot.ToAngleAxis(out angle, out axis);
+            preRotation.ToAngleAxis(out angle, out axis);
             if (InteractHelp.Vector3Equals(axis, -rotateAxis)) {
                 angle = -angle + 360;
             }
@@ -21,28 +21,28 @@ namespace VLabInteractModifier {
             Vector2 range = new Vector2(min, max);
 
             //egine转换后的节点的轴
-            Vector3 enginRotateAxis = self.TransformDirection(rotateAxis);
+            Vector3 worldRotateAxis = self.TransformDirection(rotateAxis);
             //射线与节点的transform组成的平面
-            Plane plane = new Plane(enginRotateAxis, self.position);
+            Plane plane = new Plane(worldRotateAxis, self.position);
 
             Vector3 mainDriverPos = input.DriverTsfm.position;
             // The driver projected onto the rotation plane through the pivot, giving its direction
             // around the axis.
             Vector3 proj = plane.ClosestPointOnPlane(mainDriverPos) - self.position;
-            Vector3 axisCross = Vector3.Cross(enginRotateAxis, proj);
+            Vector3 axisCross = Vector3.Cross(worldRotateAxis, proj);
             Quaternion q = Quaternion.identity;
             // Builds a frame whose orientation about the axis follows the driver's projected
             // direction. The exact ==, not an approximate match, picks the branch, and other axes
             // give identity.
             if (rotateAxis == Vector3.up) {
                 q = Quaternion.LookRotation(axisCross,
-                    enginRotateAxis);
+                    worldRotateAxis);
             } else if (rotateAxis == Vector3.right) {
                 q = Quaternion.LookRotation(
                     axisCross, proj);
             } else if (rotateAxis == Vector3.forward) {
                 q = Quaternion.LookRotation(
-                    enginRotateAxis, proj);
+                    worldRotateAxis, proj);
             }
 
             Quaternion localR = Quaternion.Inverse(self.parent.rotation) * q;
@@ -85,8 +85,7 @@ namespace VLabInteractModifier {
         }
 
         private static float LimitToRange(float angle, float pre, Vector2 range) {
-            angle = InteractHelp.AngleCheck(angle, pre, range.x, range.y);
-            return angle;
+            return InteractHelp.AngleCheck(angle, pre, range.x, range.y);
         }
     }
 }
