@@ -43,7 +43,7 @@ namespace VLabInteractModifier
         /// -1 means no axis is chosen and the block sits at the origin.
         /// </summary>
         private int _currentTrackIndex = -1;
-        private BorderState _borderSate;
+        private BorderState _borderState;
         private float _lastIncrement = 0;
 
         public TrajectoryMultiaxial(MultiaxialTrack info, Func<Matrix4x4> local2World, Func<Matrix4x4> world2Local)
@@ -81,19 +81,19 @@ namespace VLabInteractModifier
 
                 var vector = Vector3.Project(target, MultiaxialTrack.StraightTracks[_currentTrackIndex].Track);
 
-                float distant;
+                float distance;
 
                 if (Vector3.Dot(target, MultiaxialTrack.StraightTracks[_currentTrackIndex].Track) > 0)
                 {
-                    distant = vector.magnitude;
+                    distance = vector.magnitude;
                 }
                 else
                 {
-                    distant = -vector.magnitude;
+                    distance = -vector.magnitude;
                 }
 
-                var _candidatePosition = _slidingBlockPosition + distant;
-                CheckBorder(_candidatePosition);
+                var candidatePosition = _slidingBlockPosition + distance;
+                CheckBorder(candidatePosition);
             }
             else
             {
@@ -114,7 +114,7 @@ namespace VLabInteractModifier
 
         public UnityEvent OnSlide { get; } = new UnityEvent();
 
-        public BorderState BorderSate => _borderSate;
+        public BorderState BorderSate => _borderState;
 
         /// <summary>
         /// Incremental value in last slide. 
@@ -153,25 +153,25 @@ namespace VLabInteractModifier
                     Debug.Log("move : " + vector.x + " " + vector.y + " " + vector.z);
 
 
-                    float distant;
+                    float distance;
 
                     if (Vector3.Dot(increment, MultiaxialTrack.StraightTracks[_currentTrackIndex].Track) > 0)
                     {
-                        distant = vector.magnitude;
+                        distance = vector.magnitude;
                     }
                     else
                     {
-                        distant = -vector.magnitude;
+                        distance = -vector.magnitude;
                     }
 
-                    var _candidatePosition = _slidingBlockPosition + distant;
-                    CheckBorder(_candidatePosition);
+                    var candidatePosition = _slidingBlockPosition + distance;
+                    CheckBorder(candidatePosition);
                 }
             }
             else
             {
-                var _candidatePosition = _slidingBlockPosition + increment.x;
-                CheckBorder(_candidatePosition);
+                var candidatePosition = _slidingBlockPosition + increment.x;
+                CheckBorder(candidatePosition);
             }
 
             // Returning to 0 frees the block so the next increment can choose another axis.
@@ -194,26 +194,26 @@ namespace VLabInteractModifier
                 {
                     _lastIncrement = MultiaxialTrack.StraightTracks[_currentTrackIndex].Range.x - _slidingBlockPosition;
                     _slidingBlockPosition = MultiaxialTrack.StraightTracks[_currentTrackIndex].Range.x;
-                    _borderSate = BorderState.Floor;
+                    _borderState = BorderState.Floor;
                 }
                 else if (target >= MultiaxialTrack.StraightTracks[_currentTrackIndex].Range.y)
                 {
                     _lastIncrement = MultiaxialTrack.StraightTracks[_currentTrackIndex].Range.y - _slidingBlockPosition;
                     _slidingBlockPosition = MultiaxialTrack.StraightTracks[_currentTrackIndex].Range.y;
-                    _borderSate = BorderState.Ceiling;
+                    _borderState = BorderState.Ceiling;
                 }
                 else
                 {
                     _lastIncrement = target - _slidingBlockPosition;
                     _slidingBlockPosition = target;
-                    _borderSate = BorderState.None;
+                    _borderState = BorderState.None;
                 }
             }
             else
             {
                 _lastIncrement = 0;
                 _slidingBlockPosition = 0;
-                _borderSate = BorderState.None;
+                _borderState = BorderState.None;
             }
 
             if (OnSlide != null)
@@ -348,7 +348,7 @@ namespace VLabInteractModifier
                     s = TrackInfo.TrackType;
                     break;
                 case TrajectoryInfoType.BorderState:
-                    s = _borderSate.ToString();
+                    s = _borderState.ToString();
                     break;
                 // Reports -1 while unattached; the multi-axis calculator depends on this string.
                 case TrajectoryInfoType.TrackIndex:

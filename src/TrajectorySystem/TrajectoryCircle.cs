@@ -53,7 +53,7 @@ namespace VLabInteractModifier.TrajectorySystem
         /// assignment are silent.
         /// </summary>
         public UnityEvent OnSlide { get; set; }
-        public BorderState BorderSate => _borderSate;
+        public BorderState BorderSate => _borderState;
         public float LastIncrement => _lastIncrement;
 
         #endregion
@@ -133,7 +133,7 @@ namespace VLabInteractModifier.TrajectorySystem
         } // void DrawWheel(Matrix4x4 localToWorldMatrix)
 
         private float _slidingBlockPosition = 0;
-        private BorderState _borderSate = BorderState.None;
+        private BorderState _borderState = BorderState.None;
         private float _lastIncrement = 0;
         /// <summary>
         /// Normalized result maps Range.x to 0 and Range.y to 1, e.g. range (0, PI) at PI/2 gives
@@ -166,19 +166,19 @@ namespace VLabInteractModifier.TrajectorySystem
                 // the movement that really happened.
                 _lastIncrement = CircleTrackInfo.Range.x - _slidingBlockPosition;
                 _slidingBlockPosition = CircleTrackInfo.Range.x;
-                _borderSate = BorderState.Floor;
+                _borderState = BorderState.Floor;
             }
             else if (target >= CircleTrackInfo.Range.y)
             {
                 _lastIncrement = CircleTrackInfo.Range.y - _slidingBlockPosition;
                 _slidingBlockPosition = CircleTrackInfo.Range.y;
-                _borderSate = BorderState.Ceiling;
+                _borderState = BorderState.Ceiling;
             }
             else
             {
                 _lastIncrement = target - _slidingBlockPosition;
                 _slidingBlockPosition = target;
-                _borderSate = BorderState.None;
+                _borderState = BorderState.None;
             }
 
             // Fires on every call, including when the position did not change.
@@ -284,7 +284,7 @@ namespace VLabInteractModifier.TrajectorySystem
             {
                 default: return false;
                 case TrajectoryInfoType.BorderState:
-                    s = _borderSate.ToString();
+                    s = _borderState.ToString();
                     break;
                 case TrajectoryInfoType.TrackType:
                     s = TrackInfo.TrackType;

@@ -10,7 +10,7 @@ namespace VLabInteractModifier.TrajectorySystem
     /// </summary>
     public class TrajectoryStraight : ITrajectory
     {
-        #region pulic
+        #region public
         public TrajectoryStraight(StraightTrack info, Func<Matrix4x4> local2World, Func<Matrix4x4> world2Local)
         {
             Local2World = local2World;
@@ -34,7 +34,7 @@ namespace VLabInteractModifier.TrajectorySystem
         /// Created with the trajectory, so listeners can be added and each slide invokes it.
         /// </summary>
         public UnityEvent OnSlide { get; } = new UnityEvent();
-        public BorderState BorderSate => _borderSate;
+        public BorderState BorderSate => _borderState;
         public float LastIncrement => _lastIncrement;
 
         #endregion
@@ -59,19 +59,19 @@ namespace VLabInteractModifier.TrajectorySystem
             {
                 _lastIncrement = StraightTrackInfo.Range.x - _slidingBlockPosition;
                 _slidingBlockPosition = StraightTrackInfo.Range.x;
-                _borderSate = BorderState.Floor;
+                _borderState = BorderState.Floor;
             }
             else if (target >= StraightTrackInfo.Range.y)
             {
                 _lastIncrement = StraightTrackInfo.Range.y - _slidingBlockPosition;
                 _slidingBlockPosition = StraightTrackInfo.Range.y;
-                _borderSate = BorderState.Ceiling;
+                _borderState = BorderState.Ceiling;
             }
             else
             {
                 _lastIncrement = target - _slidingBlockPosition;
                 _slidingBlockPosition = target;
-                _borderSate = BorderState.None;
+                _borderState = BorderState.None;
             }
             OnSlide?.Invoke();
         } // void CheckBorder(float target)
@@ -100,7 +100,7 @@ namespace VLabInteractModifier.TrajectorySystem
         }
 
         private float _slidingBlockPosition = 0;
-        private BorderState _borderSate = BorderState.None;
+        private BorderState _borderState = BorderState.None;
         private float _lastIncrement = 0;
         public readonly StraightTrack StraightTrackInfo;
         #endregion
@@ -163,7 +163,7 @@ namespace VLabInteractModifier.TrajectorySystem
             {
                 default: return false;
                 case TrajectoryInfoType.BorderState:
-                    s = _borderSate.ToString();
+                    s = _borderState.ToString();
                     break;
                 case TrajectoryInfoType.TrackType:
                     s = TrackInfo.TrackType;
