@@ -29,8 +29,8 @@ namespace VLabInteractModifier {
             trajectorySystem.GetMatrix4x4(TrajectoryInfoType.WorldToLocal, out var worldToLocal);
             trajectorySystem.GetVector3(TrajectoryInfoType.LocalAxis, out var localAxis);
             trajectorySystem.GetVector3(TrajectoryInfoType.InitialLocalDirection, out var initialLocalDirection);
-            trajectorySystem.GetString(TrajectoryInfoType.BorderState, out var tmp);
-            BorderState border = (BorderState)System.Enum.Parse(typeof(BorderState), tmp);
+            trajectorySystem.GetString(TrajectoryInfoType.BorderState, out var borderName);
+            BorderState border = (BorderState)System.Enum.Parse(typeof(BorderState), borderName);
             
             var slideDistance = 0f;
             Vector3 localDriverPosition = worldToLocal.MultiplyPoint3x4(input.DriverTsfm.position);
@@ -85,10 +85,10 @@ namespace VLabInteractModifier {
 
             trajectorySystem.GetVector3(TrajectoryInfoType.LocalAxis, out var localAxis);
             trajectorySystem.GetVector3(TrajectoryInfoType.InitialLocalDirection, out var initialLocalDirection);
-            trajectorySystem.GetVector3(TrajectoryInfoType.LocalPosition, out var localInitialDirection);
+            trajectorySystem.GetVector3(TrajectoryInfoType.LocalPosition, out var localPosition);
             // Seeds the last angle from the current track position, so the first frame slides only
             // by the real drag.
-            _lastRad = Vector3.SignedAngle(initialLocalDirection, localInitialDirection, localAxis) *
+            _lastRad = Vector3.SignedAngle(initialLocalDirection, localPosition, localAxis) *
                        Mathf.Deg2Rad;
         }
 
@@ -108,8 +108,8 @@ namespace VLabInteractModifier {
         private float CheckBorder(float slideDistance, BorderState state, Vector3 localAxis, Vector3 positionProj) {
             if (state == BorderState.Ceiling) {
                 if (slideDistance < 0) {
-                    trajectorySystem.GetVector3(TrajectoryInfoType.LocalPosition, out var initialLocalDirection);
-                    var diffRad = Vector3.SignedAngle(initialLocalDirection, positionProj, localAxis) * Mathf.Deg2Rad;
+                    trajectorySystem.GetVector3(TrajectoryInfoType.LocalPosition, out var localPosition);
+                    var diffRad = Vector3.SignedAngle(localPosition, positionProj, localAxis) * Mathf.Deg2Rad;
                     if (diffRad < 0 && diffRad > BorderSensitivity) {
                         slideDistance = diffRad;
                     } else {
@@ -120,8 +120,8 @@ namespace VLabInteractModifier {
                 }
             } else if (state == BorderState.Floor) {
                 if (slideDistance > 0) {
-                    trajectorySystem.GetVector3(TrajectoryInfoType.LocalPosition, out var initialLocalDirection);
-                    var diffRad = Vector3.SignedAngle(positionProj, initialLocalDirection, localAxis) * Mathf.Deg2Rad;
+                    trajectorySystem.GetVector3(TrajectoryInfoType.LocalPosition, out var localPosition);
+                    var diffRad = Vector3.SignedAngle(positionProj, localPosition, localAxis) * Mathf.Deg2Rad;
                     if (diffRad < 0 && diffRad > BorderSensitivity) {
                         slideDistance = -diffRad;
                     } else {

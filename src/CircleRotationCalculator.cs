@@ -41,7 +41,7 @@ namespace VLabInteractModifier {
 
             if (_offset == null) {
                 _offset = slideValue;
-                trajectorySystem.Slide(new Vector3(0, 0, 0));
+                trajectorySystem.Slide(Vector3.zero);
             } else {
                 var finalDistance = Normalize(slideValue - _offset.Value);
                 trajectorySystem.Slide(new Vector3(finalDistance, 0, 0));
@@ -50,8 +50,8 @@ namespace VLabInteractModifier {
                 // At a border the offset is re-based using the increment, so dragging back starts
                 // moving at once instead of having to undo the overshoot.
                 if (!border.Equals(BorderState.None.ToString())) {
-                    trajectorySystem.GetFloat(TrajectoryInfoType.Increment, out var speed);
-                    _offset = slideValue - speed;
+                    trajectorySystem.GetFloat(TrajectoryInfoType.Increment, out var increment);
+                    _offset = slideValue - increment;
                 }
             }
 
