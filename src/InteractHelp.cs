@@ -19,7 +19,6 @@ namespace VLabInteractModifier {
 
         //角度限制
         public static float AngleCheck(float angle, float preAngle, float min, float max) {
-            float tempAngle = default(float);
             float targetAngle = min;
             // The span of the range, taking the shorter way around for spans of 180° or more, e.g.
             // 0..300 gives 60.
@@ -30,7 +29,7 @@ namespace VLabInteractModifier {
                 angle = angle > preAngle ? angle - 360 : angle + 360;
             } else if (diffAngle == 0) {
                 // With a zero span, the angle is brought within ±180 of the previous angle.
-                tempAngle = angle - preAngle;
+                float tempAngle = angle - preAngle;
                 tempAngle = tempAngle < -180 ? 360 + tempAngle : tempAngle;
                 tempAngle = tempAngle > 180 ? -360 + tempAngle : tempAngle;
                 angle = tempAngle + preAngle;
@@ -69,17 +68,11 @@ namespace VLabInteractModifier {
         /// </summary>
         public static bool Vector3Equals2(Vector3 lhs, Vector3 rhs) {
             // Exact equality with no tolerance, unlike Vector3Equals.
-            float result = Vector3.SqrMagnitude(lhs - rhs);
-            return result <= 0;
+            return Vector3.SqrMagnitude(lhs - rhs) <= 0;
         }
 
         public static bool IsInfinityCheck(float value) {
-            bool isInfinity = false;
-            if (value == float.NegativeInfinity || value == float.PositiveInfinity) {
-                isInfinity = true;
-            }
-
-            return isInfinity;
+            return value == float.NegativeInfinity || value == float.PositiveInfinity;
         }
     }
 }
