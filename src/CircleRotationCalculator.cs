@@ -27,10 +27,10 @@ namespace VLabInteractModifier {
 
             trajectorySystem.GetQuaternion(TrajectoryInfoType.Rotation, out var referenceRotation);
             trajectorySystem.GetVector3(TrajectoryInfoType.Axis, out var axis);
-            var diffQuaternion = FindHelp.GetRotationComponentAboutAxis(input.CurrentWorldRotation, axis);
+            var twist = FindHelp.GetRotationComponentAboutAxis(input.CurrentWorldRotation, axis);
 
             float curValue, progress, slideValue;
-            diffQuaternion.ToAngleAxis(out curValue, out axis);
+            twist.ToAngleAxis(out curValue, out axis);
 
             curValue = Normalize(curValue * Mathf.Deg2Rad);
 

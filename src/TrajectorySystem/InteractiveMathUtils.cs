@@ -45,11 +45,11 @@ namespace VLabInteractModifier.TrajectorySystem
                 return false;
 
 
-            float er = Mathf.Sqrt(discriminant);
-            float t1 = (-equationB + er) / (2 * equationA);
+            float sqrtDiscriminant = Mathf.Sqrt(discriminant);
+            float t1 = (-equationB + sqrtDiscriminant) / (2 * equationA);
             // t1 is at least t2, so point1 is the farther hit along direction; a tangent gives two
             // equal points.
-            float t2 = (-equationB - er) / (2 * equationA);
+            float t2 = (-equationB - sqrtDiscriminant) / (2 * equationA);
 
             point1 = t1 * lineDirection + startPoint;
             point2 = t2 * lineDirection + startPoint;
@@ -76,16 +76,16 @@ namespace VLabInteractModifier.TrajectorySystem
             }
             for (int i = 0; i < set.Count; i++)
             {
-                Vector3 hitp = localToWorldMatrix.MultiplyPoint3x4(set[i]);
+                Vector3 point = localToWorldMatrix.MultiplyPoint3x4(set[i]);
                 if (i + 1 >= set.Count)
                 {
-                    Debug.DrawLine(hitp, localToWorldMatrix.MultiplyPoint3x4(set[0]), color);
+                    Debug.DrawLine(point, localToWorldMatrix.MultiplyPoint3x4(set[0]), color);
 
                 }
                 else
                 {
-                    Vector3 lastHitp = localToWorldMatrix.MultiplyPoint3x4(set[i + 1]);
-                    Debug.DrawLine(hitp, lastHitp, color);
+                    Vector3 nextPoint = localToWorldMatrix.MultiplyPoint3x4(set[i + 1]);
+                    Debug.DrawLine(point, nextPoint, color);
 
                 }
             }

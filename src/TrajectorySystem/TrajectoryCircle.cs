@@ -124,9 +124,9 @@ namespace VLabInteractModifier.TrajectorySystem
             }
             for (int i = 0; i < set.Count; i++)
             {
-                Vector3 hitp = localToWorldMatrix.MultiplyPoint3x4(set[i] + Vector3.down * CircleTrackInfo.Thickness / 2f);
-                Vector3 lastHitp = localToWorldMatrix.MultiplyPoint3x4(set[i] + Vector3.up * CircleTrackInfo.Thickness / 2f);
-                Debug.DrawLine(hitp, lastHitp, Color.yellow);
+                Vector3 tickBottom = localToWorldMatrix.MultiplyPoint3x4(set[i] + Vector3.down * CircleTrackInfo.Thickness / 2f);
+                Vector3 tickTop = localToWorldMatrix.MultiplyPoint3x4(set[i] + Vector3.up * CircleTrackInfo.Thickness / 2f);
+                Debug.DrawLine(tickBottom, tickTop, Color.yellow);
             }
 
 
